@@ -75,7 +75,7 @@ namespace MonitorEmail_PopSmtp
                     string disksendto = System.IO.File.ReadAllText(path_senddisk);
                     // Returning here leaves no marker, so the check repeats on every run while the
                     // file is empty.
-                    if (disksendto.ToString() == "") return;//不需要发邮件
+                    if (disksendto == "") return;//不需要发邮件
 
                     SqlDataAdapter da = new SqlDataAdapter(sql, cnstr);
                     DataSet ds = new DataSet();
